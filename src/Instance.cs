@@ -11,6 +11,7 @@ namespace GhostWorld
 	/// <summary>
 	/// Monitored item in the world; identity rests on its Guid alone.
 	/// </summary>
+	[XmlInclude(typeof(PerformanceCounter))]
 	public class Instance
 	{
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -20,6 +21,7 @@ namespace GhostWorld
 			set { guid = value; }
 		}
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		[XmlIgnore]
 		public object View
 		{
 			get { return view; }
@@ -28,6 +30,7 @@ namespace GhostWorld
 		/// <summary>
 		/// Shares the view field with View, so View must hold an Element or null when this is read.
 		/// </summary>
+		[XmlIgnore]
 		public Element Element
 		{
 			get { return (Element)view; }
@@ -56,7 +59,6 @@ namespace GhostWorld
 		}
 
 		private Guid guid;
-		[XmlIgnore]
 		private object view;
 		object underlyingInstance;
 		string type;
@@ -148,6 +150,10 @@ namespace GhostWorld
 			this.category = categoryName;
 			this.counter = counterName;
 			this.instance = instance;
+		}
+
+		public PerformanceCounter()
+		{
 		}
 
 		/// <summary>
