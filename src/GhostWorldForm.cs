@@ -52,8 +52,7 @@ namespace GhostWorld
 		void RenderFrame()
 		{
 			float elapsedTime = (float)clock.Elapsed.TotalSeconds;
-			clock.Reset();
-			clock.Start();
+			clock.Restart();
 			world.Move(elapsedTime);
 			device.Clear(ClearFlags.Target | ClearFlags.ZBuffer, Color.Black, 1.0f, 0);
 			device.BeginScene();

@@ -50,12 +50,11 @@ namespace Microsoft.Samples.DirectX.UtilityToolkit
 	public class FirstPersonCamera : Camera { }
 
 	/// <summary>
-	/// Plain stand-in for a renderer: keeps its device and draws nothing.
+	/// Plain stand-in for a renderer: draws nothing.
 	/// </summary>
 	public class SkyBox
 	{
 		public enum HdrEncodingMode { FP16, FP32 }
-		Device device;
 
 		public SkyBox(float size) { }
 
@@ -64,10 +63,7 @@ namespace Microsoft.Samples.DirectX.UtilityToolkit
 			return mode == HdrEncodingMode.FP32 ? Format.A32B32G32R32F : Format.A16B16G16R16F;
 		}
 
-		public void OnCreateDevice(object sender, DeviceEventArgs e)
-		{
-			device = e.Device;
-		}
+		public void OnCreateDevice(object sender, DeviceEventArgs e) { }
 
 		public void Render(Matrix viewProjection) { }
 	}

@@ -163,7 +163,7 @@ namespace Microsoft.DirectX.Direct3D
 		}
 
 		/// <summary>
-		/// Returns the number of passes in the effect's technique.
+		/// Returns the number of passes in the effect's source, which holds one technique.
 		/// </summary>
 		public int Begin(FX flags)
 		{
