@@ -92,13 +92,13 @@ namespace GhostWorld
 		}
 
 		/// <summary>
-		/// Equal only when Guids match, whatever the type and name; obj is expected to be an
-		/// Instance.
+		/// Equal only when Guids match, whatever the type and name; null or any other type is
+		/// never equal.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
-			Instance compareTo = (Instance)obj;
-			return guid.Equals(compareTo.Guid);
+			Instance compareTo = obj as Instance;
+			return null != compareTo && guid.Equals(compareTo.Guid);
 		}
 
 		/// <summary>

@@ -254,6 +254,13 @@ namespace GhostWorld
                 dt = new DynamicTexture(this.World.Device, value);
             }
         }
+        public override void LoadFromFile(Device device)
+        {
+            base.LoadFromFile(device);
+            // Remakes the default-pool buffer that OnLostDevice released.
+            if (null == vertexBuffer)
+                CreateVertexBuffer();
+        }
         public override void OnLostDevice()
         {
             base.OnLostDevice ();

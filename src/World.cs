@@ -420,7 +420,7 @@ namespace GhostWorld
 			// The floor uses per-vertex colours, so lighting is switched off while it draws and
 			// switched back on afterwards for the elements.
 			device.RenderState.Lighting = false;
-			device.DrawPrimitives(PrimitiveType.TriangleStrip, 0, 8);
+			device.DrawPrimitives(PrimitiveType.TriangleStrip, 0, 6);
 			device.RenderState.Lighting = true;
 		}
 
@@ -493,6 +493,16 @@ namespace GhostWorld
 				floorGrid.Dispose();
 				floorGrid	= null;
 			}
+			// The fallback render targets (slot 1 is set only then) live in the default pool and
+			// must be released before the device can be reset.
+			if (null != cubeMapFloating[1])
+			{
+				for( int i = 0; i < 2; ++i )
+				{
+					cubeMapFloating[i].Dispose();
+					cubeMapFloating[i] = null;
+				}
+			}
 
 			foreach(Instance child in ModelSpace.Instance)
 			{
@@ -511,6 +521,13 @@ namespace GhostWorld
 			// OnLostDevice released.
 			LoadFromFile(device);
 
+			// remake the fallback render targets that OnLostDevice released
+			if (null == cubeMapFloating[0])
+			{
+				for( int i = 0; i < 2; ++i )
+					cubeMapFloating[i] = new CubeTexture(device, EnvironmentMapSize, 1, 
+						Usage.RenderTarget, Format.G16R16F, Pool.Default);
+			}
 			// reset the cube maps
 			currentCubeTexture = new CubeTexture[2];
 			for( int i = 0; i < 2; ++i )

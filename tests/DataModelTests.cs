@@ -75,5 +75,7 @@ public class DataModelTests
 		b.Guid = a.Guid;
 		Assert.Equal(a, b);
 		Assert.Equal(a.GetHashCode(), b.GetHashCode());
+		Assert.False(a.Equals(null));
+		Assert.False(a.Equals("a"));
 	}
 }

@@ -13,11 +13,12 @@ public class WindowSnapshotTests
 	}
 
 	[Fact]
-	public void SnapshotPaneIsFilledPickedAndReleased()
+	public void SnapshotPaneIsFilledPickedAndRemadeOnReset()
 	{
 		GhostWorldForm form = Start.Program();
 		WindowSnapshot snapshot = (WindowSnapshot)ShapeFactory.Create(new Instance("WindowSnapshot", "window"));
-		CustomVertex.PositionTextured[] v = (CustomVertex.PositionTextured[])Pane(snapshot).Lock(0, 0);
+		VertexBuffer pane = Pane(snapshot);
+		CustomVertex.PositionTextured[] v = (CustomVertex.PositionTextured[])pane.Lock(0, 0);
 		Assert.Equal("-150 0 1 1, -150 100 1 0, 0 0 0 1, 0 100 0 0", string.Join(", ", System.Array.ConvertAll(v, p => p.X + " " + p.Y + " " + p.Tu + " " + p.Tv)));
 		snapshot.Label = "window title";
 
@@ -28,6 +29,7 @@ public class WindowSnapshotTests
 		Assert.True(snapshot.Selected);
 
 		form.ClientSize = new Size(640, 480);
-		Assert.Null(Pane(snapshot));
+		Assert.NotSame(pane, Pane(snapshot));
+		Assert.Equal(v, (CustomVertex.PositionTextured[])Pane(snapshot).Lock(0, 0));
 	}
 }
