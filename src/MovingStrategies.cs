@@ -117,7 +117,7 @@ namespace GhostWorld
 			float sofar;
 			if (!trajectory.Repeat)
 			{
-				sofar = (float)Math.Min(speed * elapsedTime, totalDistance);
+				sofar = Math.Min(speed * elapsedTime, totalDistance);
 				if (speed * elapsedTime >= totalDistance)
 				{
 					// Later calls then return early.
@@ -141,12 +141,11 @@ namespace GhostWorld
 				// Legs of 10 and 20 with sofar 15 land 5 units into the second leg.
 				if (newDistance > sofar)
 				{
-					float length = newDistance - thisDistance;
-					float adith = sofar - thisDistance;
+					float intoLeg = sofar - thisDistance;
 
 					Vector3 adjacent = position - lastPosition;
 					adjacent.Normalize();
-					adjacent *= adith;
+					adjacent *= intoLeg;
 					subject.Position = lastPosition + adjacent;
 
 					placedNew = true;
