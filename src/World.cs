@@ -82,7 +82,7 @@ namespace GhostWorld
 		
 		Dictionary<string, Group> groups = new Dictionary<string,Group>();
 
-		readonly int worldWidth = (int)Math.Sqrt(1000000);
+		readonly int worldWidth = (int)Math.Sqrt(NumberItems);
 
 		bool pause = false;
 
@@ -220,7 +220,7 @@ namespace GhostWorld
 			device.Lights[2].Enabled = true;
 
 			// set an ambiant level
-			device.RenderState.Ambient = Color.FromArgb((int)0x00010101);
+			device.RenderState.Ambient = Color.FromArgb(0x00010101);
 			
 			device.RenderState.Lighting	= true;
 		}
@@ -367,15 +367,10 @@ namespace GhostWorld
 			VertexBuffer vb = (VertexBuffer)sender;
 
 			// Size the floor to the world
-			int worldWidth = 1000;
-			
 			float size = 1.0f * worldWidth;
 
 			// total items 
 			int numItems = 4;
-			float xOffset = (0);
-			float yOffset = (0);
-			float zOffset = (0);
 			
 			// Allocate memory for the vertice
 			CustomVertex.PositionColored[] vertices = new CustomVertex.PositionColored[2*numItems];
@@ -409,7 +404,7 @@ namespace GhostWorld
 		{
 		}
 
-		private void DrawGrid(Microsoft.DirectX.Direct3D.Device device, Microsoft.DirectX.Direct3D.VertexBuffer floorGrid, int NumberItems)
+		private void DrawGrid(Microsoft.DirectX.Direct3D.Device device, Microsoft.DirectX.Direct3D.VertexBuffer floorGrid, int width)
 		{
 			// Resets the world transform so the floor is not drawn with the last element's matrix.
 			device.Transform.World = Matrix.Scaling(1.0f,1.0f,1.0f);
@@ -624,8 +619,8 @@ namespace GhostWorld
 			device.RenderState.ZBufferEnable = false;
 
 			// The identity factor changes nothing; the skybox receives view * projection.
-			Matrix mtxView = Matrix.Identity * Camera.ViewMatrix*Camera.ProjectionMatrix;
-			skyBox.Render(mtxView);
+			Matrix mtxViewProj = Matrix.Identity * Camera.ViewMatrix*Camera.ProjectionMatrix;
+			skyBox.Render(mtxViewProj);
 
 			// Enable ZBuffer for normal rendingering
 			device.RenderState.ZBufferEnable = true;
@@ -658,13 +653,6 @@ namespace GhostWorld
 			if (msg == Microsoft.Samples.DirectX.UtilityToolkit.NativeMethods.WindowMessage.LeftButtonDown
 				|| msg == Microsoft.Samples.DirectX.UtilityToolkit.NativeMethods.WindowMessage.LeftButtonDoubleClick)
 			{
-				// Client coordinates are packed into lParam, x in the low word and y in the high
-				// word, both signed 16-bit values.
-				short xPos = Microsoft.Samples.DirectX.UtilityToolkit.NativeMethods.LoWord((uint)lParam.ToInt32());
-				short yPos = Microsoft.Samples.DirectX.UtilityToolkit.NativeMethods.HiWord((uint)lParam.ToInt32());
-				Point pt = Point.Empty;
-				pt = new Point(xPos, yPos);
-
 				// copy the collection
 				Instance[] renderedSnapShot = new Instance[ModelSpace.Instance.Count];
 				ModelSpace.Instance.CopyTo(renderedSnapShot,0);
