@@ -287,7 +287,6 @@ namespace GhostWorld
             Vector3 vPickRayOrig;
             Vector3 vPickRayDir;
             GetSightRay(x, y, out vPickRayOrig, out vPickRayDir);
-            bool intersection = false;
 
             // Vectors to define corners of rect, upper left and lower, in world space
             Vector3 a = rectangleUpperLeft;
@@ -305,12 +304,11 @@ namespace GhostWorld
 
             // Normally we would use a different vector for the barycentric coordinates, but
             // for this sample we can just reuse IntersectInformation hitA again
-            bool hitNW = Geometry.IntersectTri(a, b, c, vPickRayOrig, vPickRayDir, out hitA);
+            bool hitSW = Geometry.IntersectTri(a, b, c, vPickRayOrig, vPickRayDir, out hitA);
             // XOR toggles the selection: a hit flips it and a miss leaves it as it was. The return
             // value is the new selection state, so a click that deselects returns false.
-            selected ^= (hitNE | hitNW);
-            intersection = selected;
-            return intersection;
+            selected ^= (hitNE | hitSW);
+            return selected;
         }
 
         public override void Render(Device device)
@@ -350,7 +348,7 @@ namespace GhostWorld
                 device.DrawPrimitives(PrimitiveType.TriangleStrip, 0, 2);
 
                 // The stream is unbound so the buffer is not left attached to the device.
-                device.SetStreamSource(0, (VertexBuffer)null, 0);
+                device.SetStreamSource(0, null, 0);
                 effect.EndPass();
             }
             effect.End();
